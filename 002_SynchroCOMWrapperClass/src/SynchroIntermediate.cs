@@ -998,7 +998,7 @@ namespace SynchroCOMWrapper.Class
         /// Derives the ring sequence, each phase's ring, and the concurrency lists from the
         /// ring-and-barrier array and Enable_P. ImportATMSJSON must have filled both beforehand.
         /// </summary>
-        internal string ConvertRingAndBarrier()
+        public string ConvertRingAndBarrier()
         {
             var ringAndBarrierConversion = new RingAndBarrierConversion(this.SynchroRingAndBarrier, this.Phase_Times_And_Options_Enable_P);
             this.RingSequences = ringAndBarrierConversion.GetRingSequence();
@@ -1135,7 +1135,7 @@ namespace SynchroCOMWrapper.Class
         private Splits_Expanded GetSplitExpandedForPhase(int phaseIndex)
         {
             Splits_Expanded splitExpanded = new Splits_Expanded();
-            var splitsIndex = (this.Patterns_Split == null) ? 0 : this.Patterns_Split;
+            var splitsIndex = 0;
             splitExpanded.Coord_Phase = (LOOKUP_16)this.Splits_Expanded_Coord_Phase[(int)splitsIndex, phaseIndex - 1];
             if (this.Splits_Expanded_Mode != null)
                 splitExpanded.Mode = (LOOKUP_136?)this.Splits_Expanded_Mode[(int)splitsIndex, phaseIndex - 1];
@@ -1236,7 +1236,7 @@ namespace SynchroCOMWrapper.Class
         {
             var overlapProgramming = new List<Overlap_Programming>();
 
-            for (int currentOverlap = 0; currentOverlap < 32; ++currentOverlap)
+            for (int currentOverlap = 0; currentOverlap < this.Overlap_Programming_Inc.GetLength(0); ++currentOverlap)
             {
                 var overlap = new Overlap_Programming();
 
@@ -1339,7 +1339,7 @@ namespace SynchroCOMWrapper.Class
 
                 for (int i = 0; i < 32; ++i)
                 {
-                    if (this.Overlap_Programming_Inc[currentOverlap, i] != 0)
+                    if (this.Overlap_Programming_Inc[currentOverlap, i] != 0 && this.Overlap_Programming_Inc[currentOverlap, i] != null)
                     {
                         // Every overlap emitted by this method gets the MINIMUM_RECALL type.
                         overlap.Type = LOOKUP_219.MINIMUM_RECALL;
