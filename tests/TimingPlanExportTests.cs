@@ -1,10 +1,19 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using SynchroCOMWrapper.Class;
 using tw.DataContract.SynchroIntegration;
 using Xunit;
 
 public class TimingPlanExportTests
 {
+    static TimingPlan Export(JObject plan)
+    {
+        var intermediate = new SynchroIntermediate();
+        intermediate.ImportATMSJSON(plan.ToString(), TimingPlanImportTests.Morning);
+        intermediate.ConvertRingAndBarrier();
+        return intermediate.ToDataContract().FTimingPlan;
+    }
+
     [Fact]
     public void ExportsTheImportedCoordinatedPlanToTheDataContract()
     {
@@ -42,5 +51,42 @@ public class TimingPlanExportTests
 
         var overlap = Assert.Single(plan.Overlap_Programming["TABLE1"]);
         Assert.Equal((1, (int?)1, (int?)2, (int?)null), (overlap.OVERLAP, overlap.Inc_1, overlap.Inc_2, overlap.Inc_3));
+    }
+
+    [Fact]
+    public void ExportsACoordinatedPlanWithOptionalTablesAndValuesLeftOut()
+    {
+        var plan = TimingPlanImportTests.SamplePlan();
+        plan["Splits_Expanded"]["TABLE1"] = new JArray(plan["Splits_Expanded"]["TABLE1"].Take(8));
+        plan["Phase_Times_and_Options"]["TABLE1"] = new JArray(plan["Phase_Times_and_Options"]["TABLE1"].Take(8));
+        ((JObject)plan["Phase_Times_and_Options"]["TABLE1"][0]).Remove("Min_Recall");
+        ((JObject)plan["Phase_Times_and_Options"]["TABLE1"][7]).Remove("Enable_P");
+        ((JObject)plan["Coordination_Modes_Plus"]["TABLE1"][0]).Remove("ForceOffMode");
+        ((JObject)plan["Pattern_Tran_CoorPhs"]["TABLE1"][0]).Remove("Off_Ref");
+        plan.Remove("Overlap_Programming");
+
+        var exported = Export(plan);
+
+        Assert.Null(exported.Coordination_Modes_Plus);
+        Assert.Null(exported.Overlap_Programming);
+        Assert.Null(Assert.Single(exported.Pattern_Tran_CoorPhs["TABLE1"]).Off_Ref);
+        Assert.Equal(8, exported.Splits_Expanded["TABLE1"].Length);
+        var phases = exported.Phase_Times_and_Options["TABLE1"];
+        Assert.Equal(8, phases.Length);
+        Assert.Equal(((Toggle?)null, (Toggle?)null), (phases[0].Min_Recall, phases[7].Enable_P));
+    }
+
+    [Fact]
+    public void ExportsAFreePlanWithMaxGreenAndNoCoordinationTables()
+    {
+        var plan = TimingPlanImportTests.SamplePlan();
+        plan["Actions"]["TABLE1"][0]["Pattern"] = 254;
+
+        var exported = Export(plan);
+
+        Assert.Equal((0, (int?)null), (exported.Patterns["TABLE1"][0].PATTERN, exported.Patterns["TABLE1"][0].Cycle));
+        Assert.Null(exported.Splits_Expanded);
+        Assert.Null(exported.Pattern_Tran_CoorPhs);
+        Assert.Equal(25, exported.Phase_Times_and_Options["TABLE1"][0].Max_1);
     }
 }

@@ -18,7 +18,7 @@ public class TimingPlanImportTests
     /// <summary>
     /// The example's sample plan with pattern 1 on split table 2 (phase 4 forced off, max recall on
     /// phase 7), Phase_Times_Alt and Phase_Options_Alt for phases 2 and 6, and Patternplus
-    /// switching off the second kept overlap.
+    /// switching off the third overlap.
     /// </summary>
     internal static string CoordinatedPlan()
     {
@@ -32,7 +32,7 @@ public class TimingPlanImportTests
         plan["Pattern_Tran_CoorPhs"]["TABLE1"][0]["POpt"] = 1;
         plan["Phase_Times_Alt"] = JObject.Parse("{'TABLE1': [{'Assign_Ph': 2, 'Min_Grn': 9}]}");
         plan["Phase_Options_Alt"] = JObject.Parse("{'TABLE1': [{'Assigned_P': 6, 'Max_2': 1, 'Dual_Entry': 0}]}");
-        plan["Patternplus"] = JObject.Parse("{'TABLE1': [{'PATTERN': 1, 'OlpOff_2': 1}]}");
+        plan["Patternplus"] = JObject.Parse("{'TABLE1': [{'PATTERN': 1, 'OlpOff_3': 1}]}");
         return plan.ToString();
     }
 
@@ -48,9 +48,9 @@ public class TimingPlanImportTests
         Assert.Equal(1, intermediate.Phase_Times_And_Options_Max_Recall[6]);
         Assert.Equal(new int?[] { 5, 9 }, intermediate.Phase_Times_And_Options_Min_Grn.Take(2));
         Assert.Equal(new int?[] { 25, 40, 25, 40, 25, 50 }, intermediate.Phase_Times_And_Options_Max_Split.Take(6));
-        // Overlap 3+4 loses disabled phase 4 and is dropped; 5+6, now second, is emptied.
+        // Overlap 3+4 loses disabled phase 4 and is emptied in place; OlpOff_3 empties 5+6.
         Assert.Equal(new int?[] { 1, 2, null }, intermediate.Overlap_Programming_Inc.Cast<int?>().Take(3));
-        Assert.Equal(2, intermediate.Overlap_Programming_Inc.GetLength(0));
+        Assert.Equal(3, intermediate.Overlap_Programming_Inc.GetLength(0));
         Assert.All(intermediate.Overlap_Programming_Inc.Cast<int?>().Skip(32), cell => Assert.Null(cell));
         Assert.Equal(new[] { 1, 2, 0, 0, 3, 4, 0, 0 }, intermediate.SynchroRingAndBarrier.Cast<int>().Take(8));
         Assert.Equal(new[] { 5, 6, 0, 0, 7, 8, 0, 0 }, intermediate.SynchroRingAndBarrier.Cast<int>().Skip(16).Take(8));
@@ -64,11 +64,16 @@ public class TimingPlanImportTests
         flash["Actions"]["TABLE1"][0]["Pattern"] = 255;
         var badRing = SamplePlan();
         badRing["Ring_Sequences"]["TABLE1"][1]["RING"] = 5;
+        // The pattern's own sequence picks the bad table, though Free_Ring_Sequence picks a good one.
+        var badPatternRing = SamplePlan();
+        badPatternRing["Patterns"]["TABLE1"][0]["Seqnc"] = 2;
+        badPatternRing["Ring_Sequences"]["TABLE2"] = JArray.Parse("[{'RING': 5, 'Seq_1': 1}]");
 
         Assert.Equal("", new SynchroIntermediate().ValidateATMSJSON(CoordinatedPlan(), Morning));
         Assert.Equal("Timing plan input is not valid", new SynchroIntermediate().ValidateATMSJSON("null", Morning));
         Assert.Equal("Selected pattern can not be 255 (Flash)", new SynchroIntermediate().ValidateATMSJSON(flash.ToString(), Morning));
         Assert.Equal("Ring and barrier conversion failed. Ring 5 is not between 1 and 4.", new SynchroIntermediate().ValidateATMSJSON(badRing.ToString(), Morning));
+        Assert.Equal("Ring and barrier conversion failed. Ring 5 is not between 1 and 4.", new SynchroIntermediate().ValidateATMSJSON(badPatternRing.ToString(), Morning));
     }
 
     static Adv_Schedule Schedule(int plan, params string[] on)

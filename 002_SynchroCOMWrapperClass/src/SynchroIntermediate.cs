@@ -36,7 +36,7 @@ namespace SynchroCOMWrapper.Class
         public int?[] Phase_Times_And_Options_Ped_Clr;
 
         /// <summary>
-        /// One row per overlap kept by GetOverlapPhases, 32 columns wide. Each cell holds a 1-based
+        /// One row per input overlap, in input order, 32 columns wide. Each cell holds a 1-based
         /// phase number or null.
         /// </summary>
         public int?[,] Overlap_Programming_Inc;
@@ -213,12 +213,14 @@ namespace SynchroCOMWrapper.Class
         }
 
         /// <summary>
-        /// Fills Overlap_Programming_Inc with one row per overlap that GetOverlapPhases keeps,
-        /// holding up to 32 phase numbers per row. Overlaps switched off for this pattern by
-        /// Patternplus OlpOff_n stay as all-null rows, so their position in the array is kept.
+        /// Fills Overlap_Programming_Inc with one row per input overlap, holding up to 32 phase
+        /// numbers per row, and no rows when the plan has no overlap table. Overlaps switched off
+        /// for this pattern by Patternplus OlpOff_n stay as all-null rows, so their position in the
+        /// array is kept.
         /// </summary>
         private void ReadOverlaps(TimingPlan timingPlan, int patternNumber)
         {
+            this.Overlap_Programming_Inc = new int?[0, 32];
             if (timingPlan.Overlap_Programming != null)
             {
                 var patternplusOverlaps = new List<int>();
@@ -336,9 +338,8 @@ namespace SynchroCOMWrapper.Class
 
                 this.Overlap_Programming_Inc = new int?[overlapPhases.Count, 32];
 
-                // i counts only the overlaps kept by GetOverlapPhases. An overlap with fewer than
-                // two enabled phases is dropped before indexing, and every later overlap shifts
-                // down one place.
+                // i is the overlap's position in the input, which OlpOff_n also uses. An overlap
+                // with fewer than two enabled phases comes back empty and stays an all-null row.
                 for (int i = 0; i < overlapPhases.Count; ++i)
                 {
                     if (!patternplusOverlaps.Contains(i))
@@ -517,6 +518,7 @@ namespace SynchroCOMWrapper.Class
         }
         private void ReadOffRef(TimingPlan timingPlan)
         {
+            Pattern_Tran_CoorPhs_Off_Ref = null;
             if (timingPlan.Pattern_Tran_CoorPhs.First().Value.First().Off_Ref != null)
                 Pattern_Tran_CoorPhs_Off_Ref = (int)timingPlan.Pattern_Tran_CoorPhs.First().Value.First().Off_Ref;
         }
@@ -584,12 +586,13 @@ namespace SynchroCOMWrapper.Class
                 else
                 {
                     var ringSequenceIndex = 1;
-                    // Reads Patterns_Seqnc from this instance's current state. ReadPattern is not
-                    // called here, so the value comes from any earlier import on the same object,
-                    // or is null.
-                    if (this.Patterns_Seqnc != null)
+                    // ReadPattern runs on a separate instance, so the selected pattern's sequence
+                    // is used and this instance's imported fields stay as they are.
+                    var selectedPattern = new SynchroIntermediate();
+                    selectedPattern.ReadPattern(patternNumber, timingPlan);
+                    if (selectedPattern.Patterns_Seqnc != null)
                     {
-                        ringSequenceIndex = (int)this.Patterns_Seqnc;
+                        ringSequenceIndex = (int)selectedPattern.Patterns_Seqnc;
                     }
                     else if (timingPlan.Unit_Parms.First().Value.First().Free_Ring_Sequence != null)
                     {
@@ -907,8 +910,9 @@ namespace SynchroCOMWrapper.Class
         }
         /// <summary>
         /// Each Inc_n holds a 1-based phase number and is kept only when that phase's Enable_P is
-        /// 1. An overlap is kept only when at least two such phases remain. Phase numbers above the
-        /// length of the Enable_P array throw an IndexOutOfRangeException.
+        /// 1. An overlap with fewer than two such phases left gives an empty list, so every overlap
+        /// keeps its position. Phase numbers above the length of the Enable_P array throw an
+        /// IndexOutOfRangeException.
         /// </summary>
         private List<List<int>> GetOverlapPhases(Overlap_Programming[] overlaps)
         {
@@ -982,8 +986,7 @@ namespace SynchroCOMWrapper.Class
                 if (overlap.Inc_32 != null && overlap.Inc_32 != 0 && Phase_Times_And_Options_Enable_P[(overlap.Inc_32 ?? 0) - 1] == 1)
                     individualOverlapList.Add((int)overlap.Inc_32);
 
-                if (individualOverlapList.Count > 1)
-                    overlapArray.Add(individualOverlapList);
+                overlapArray.Add(individualOverlapList.Count > 1 ? individualOverlapList : new List<int>());
             }
 
             return overlapArray;
@@ -1025,12 +1028,12 @@ namespace SynchroCOMWrapper.Class
         {
             DataContractAccess dataContractAccess = new DataContractAccess("");
 
-            // A lifted comparison: a null Patterns_Cycle compares as not equal to 0, so it takes
-            // this coordinated branch as well.
-            if (this.Patterns_Cycle != 0)
+            // Only a pattern with both a cycle and a split is coordinated. Free mode and no pattern
+            // leave the cycle null and skip this branch.
+            if (IsCoordinated())
             {
-                // As with the cycle check, a null ForceOffMode also enters this block.
-                if (this.Coordination_Modes_Plus_ForceOffMode != 0)
+                // A null or 0 ForceOffMode writes no Coordination_Modes_Plus table.
+                if (this.Coordination_Modes_Plus_ForceOffMode != 0 && this.Coordination_Modes_Plus_ForceOffMode != null)
                 {
                     Coordination_Modes_Plus[] pc = new Coordination_Modes_Plus[1];
                     Coordination_Modes_Plus p1 = new Coordination_Modes_Plus()
@@ -1049,7 +1052,7 @@ namespace SynchroCOMWrapper.Class
                 Pattern_Tran_CoorPhs ptcp = new Pattern_Tran_CoorPhs()
                 {
                     PATTERN = this.Patterns_Number,
-                    Off_Ref = (LOOKUP_140?)(int)this.Pattern_Tran_CoorPhs_Off_Ref,
+                    Off_Ref = (LOOKUP_140?)this.Pattern_Tran_CoorPhs_Off_Ref,
                 };
                 ptcp.PATTERN = this.Patterns_Number;
                 ptcpData[0] = ptcp;
@@ -1081,9 +1084,8 @@ namespace SynchroCOMWrapper.Class
 
             Patterns[] patternData = new Patterns[1];
             Patterns p = new Patterns();
-            // Split and sequence are emitted only on the coordinated path. The same lifted
-            // comparison applies, so a null cycle counts as coordinated.
-            if (this.Patterns_Cycle != 0)
+            // Split and sequence are emitted only on the coordinated path.
+            if (IsCoordinated())
             {
                 p.PATTERN = this.Patterns_Number;
                 p.Cycle = this.Patterns_Cycle;
@@ -1105,11 +1107,11 @@ namespace SynchroCOMWrapper.Class
 
             var phase_Times_and_Options = new List<Phase_Times_and_Options>();
 
-            // Each of the 32 phase slots is offered. GetPhaseTimesAndOptionsForPhase returns null
-            // for disabled phases above 8, which are then left out.
-            for (int i = 0; i < 32; ++i)
+            // Each phase of the imported phase table is offered. GetPhaseTimesAndOptionsForPhase
+            // returns null for disabled phases above 8, which are then left out.
+            for (int i = 0; i < this.Phase_Times_And_Options_Enable_P.Length; ++i)
             {
-                var phaseOptions = GetPhaseTimesAndOptionsForPhase(i, this.Patterns_Cycle != 0);
+                var phaseOptions = GetPhaseTimesAndOptionsForPhase(i, IsCoordinated());
 
                 if (phaseOptions != null)
                     phase_Times_and_Options.Add(phaseOptions);
@@ -1136,7 +1138,7 @@ namespace SynchroCOMWrapper.Class
         {
             Splits_Expanded splitExpanded = new Splits_Expanded();
             var splitsIndex = 0;
-            splitExpanded.Coord_Phase = (LOOKUP_16)this.Splits_Expanded_Coord_Phase[(int)splitsIndex, phaseIndex - 1];
+            splitExpanded.Coord_Phase = (LOOKUP_16?)this.Splits_Expanded_Coord_Phase[(int)splitsIndex, phaseIndex - 1];
             if (this.Splits_Expanded_Mode != null)
                 splitExpanded.Mode = (LOOKUP_136?)this.Splits_Expanded_Mode[(int)splitsIndex, phaseIndex - 1];
             splitExpanded.Time = this.Splits_Expanded_Time[(int)splitsIndex, phaseIndex - 1];
@@ -1155,7 +1157,7 @@ namespace SynchroCOMWrapper.Class
         {
             Phase_Times_and_Options phaseTimesAndOptions = new Phase_Times_and_Options();
 
-            phaseTimesAndOptions.Enable_P = (Toggle)this.Phase_Times_And_Options_Enable_P[phaseIndex];
+            phaseTimesAndOptions.Enable_P = (Toggle?)this.Phase_Times_And_Options_Enable_P[phaseIndex];
             phaseTimesAndOptions.PHASE = phaseIndex + 1;
 
             if (phaseTimesAndOptions.Enable_P == Toggle.ON)
@@ -1164,10 +1166,10 @@ namespace SynchroCOMWrapper.Class
                 {
                     phaseTimesAndOptions.Max_1 = this.Phase_Times_And_Options_Max_Split[phaseIndex];
                 }
-                phaseTimesAndOptions.Min_Recall = (Toggle)this.Phase_Times_And_Options_Min_Recall[phaseIndex];
-                phaseTimesAndOptions.Max_Recall = (Toggle)this.Phase_Times_And_Options_Max_Recall[phaseIndex];
-                phaseTimesAndOptions.Ped_Recall = (Toggle)this.Phase_Times_And_Options_Ped_Recall[phaseIndex];
-                phaseTimesAndOptions.Dual_Entry = (Toggle)this.Phase_Times_And_Options_Dual_Entry[phaseIndex];
+                phaseTimesAndOptions.Min_Recall = (Toggle?)this.Phase_Times_And_Options_Min_Recall[phaseIndex];
+                phaseTimesAndOptions.Max_Recall = (Toggle?)this.Phase_Times_And_Options_Max_Recall[phaseIndex];
+                phaseTimesAndOptions.Ped_Recall = (Toggle?)this.Phase_Times_And_Options_Ped_Recall[phaseIndex];
+                phaseTimesAndOptions.Dual_Entry = (Toggle?)this.Phase_Times_And_Options_Dual_Entry[phaseIndex];
                 phaseTimesAndOptions.Min_Grn = this.Phase_Times_And_Options_Min_Grn[phaseIndex];
                 phaseTimesAndOptions.Yel_Clr = this.Phase_Times_And_Options_Yel_Clr[phaseIndex];
                 phaseTimesAndOptions.Red_Clr = this.Phase_Times_And_Options_Red_Clr[phaseIndex];
