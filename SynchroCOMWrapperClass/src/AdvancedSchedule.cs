@@ -364,26 +364,26 @@ namespace SynchroCOMWrapper.Class
 
         private bool IsDayOfMonthEmpty(Adv_Schedule schedule)
         {
-            bool isEmpty = false;
+            bool hasDayOn = false;
             // Relies on Adv_Schedule exposing properties named _01 to _31 of type Toggle?. If one
             // is missing, GetProperty returns null and GetValue throws. The "00" format produces
             // the zero-padded suffix, so 7 becomes "_07".
             for (int i = 1; i <= 31; ++i)
             {
                 var index = i.ToString("00");
-                var props = schedule.GetType().GetProperty("_" + index);
-                var sched = (Toggle?)props.GetValue(schedule);
+                var property = schedule.GetType().GetProperty("_" + index);
+                var toggle = (Toggle?)property.GetValue(schedule);
 
-                if (sched == Toggle.ON)
+                if (toggle == Toggle.ON)
                 {
-                    isEmpty = true;
+                    hasDayOn = true;
                     break;
                 }
             }
 
             // Returns true only when none of the 31 day toggles is ON. A null toggle counts as not
             // ON.
-            return !isEmpty;
+            return !hasDayOn;
         }
 
         private bool IsDayOfMonthIncluded(Adv_Schedule schedule, DateTime datetime)
@@ -396,12 +396,12 @@ namespace SynchroCOMWrapper.Class
             for (int i = 1; i <= 31; ++i)
             {
                 var index = i.ToString("00");
-                var props = schedule.GetType().GetProperty("_" + index);
-                var sched = (Toggle?)props.GetValue(schedule);
+                var property = schedule.GetType().GetProperty("_" + index);
+                var toggle = (Toggle?)property.GetValue(schedule);
 
                 // Day 31 only ever matches in months that have 31 days. Days 29 to 31 never match
                 // in February, apart from 29 in a leap year.
-                if (datetime.Day == i && sched == Toggle.ON)
+                if (datetime.Day == i && toggle == Toggle.ON)
                 {
                     return true;
                 }

@@ -480,22 +480,22 @@ namespace SynchroCOMWrapper.Class
         /// </summary>
         private void ReadRingAndBarrier(TimingPlan timingPlan)
         {
-            var ringSequenceIndex = 1;
+            var ringSequenceNumber = 1;
             if (this.Patterns_Seqnc != null)
             {
-                ringSequenceIndex = (int)this.Patterns_Seqnc;
+                ringSequenceNumber = (int)this.Patterns_Seqnc;
             }
             else if (timingPlan.Unit_Parms.First().Value.First().Free_Ring_Sequence != null)
             {
-                ringSequenceIndex = (int)timingPlan.Unit_Parms.First().Value.First().Free_Ring_Sequence;
+                ringSequenceNumber = (int)timingPlan.Unit_Parms.First().Value.First().Free_Ring_Sequence;
             }
             else
                 throw new Exception("Ring sequence could not be determined.");
 
 
-            if (ringSequenceIndex > 0)
+            if (ringSequenceNumber > 0)
             {
-                var ringSequenceRow = timingPlan.Ring_Sequences.ElementAt(ringSequenceIndex - 1);
+                var ringSequenceRow = timingPlan.Ring_Sequences.ElementAt(ringSequenceNumber - 1);
                 var ringTable = ringSequenceRow.Value;
                 // The conversion always uses the first phase table, whatever the alt tables
                 // selected.
@@ -585,18 +585,18 @@ namespace SynchroCOMWrapper.Class
                 }
                 else
                 {
-                    var ringSequenceIndex = 1;
+                    var ringSequenceNumber = 1;
                     // ReadPattern runs on a separate instance, so the selected pattern's sequence
                     // is used and this instance's imported fields stay as they are.
                     var selectedPattern = new SynchroIntermediate();
                     selectedPattern.ReadPattern(patternNumber, timingPlan);
                     if (selectedPattern.Patterns_Seqnc != null)
                     {
-                        ringSequenceIndex = (int)selectedPattern.Patterns_Seqnc;
+                        ringSequenceNumber = (int)selectedPattern.Patterns_Seqnc;
                     }
                     else if (timingPlan.Unit_Parms.First().Value.First().Free_Ring_Sequence != null)
                     {
-                        ringSequenceIndex = (int)timingPlan.Unit_Parms.First().Value.First().Free_Ring_Sequence;
+                        ringSequenceNumber = (int)timingPlan.Unit_Parms.First().Value.First().Free_Ring_Sequence;
                     }
 
                     else
@@ -604,9 +604,9 @@ namespace SynchroCOMWrapper.Class
                         errors.Add("Ring sequence could not be determined.");
                     }
 
-                    if (ringSequenceIndex > 0)
+                    if (ringSequenceNumber > 0)
                     {
-                        var ringSequenceRow = timingPlan.Ring_Sequences.ElementAt(ringSequenceIndex - 1);
+                        var ringSequenceRow = timingPlan.Ring_Sequences.ElementAt(ringSequenceNumber - 1);
                         var ringTable = ringSequenceRow.Value;
                         var firstPhaseTimesTable = timingPlan.Phase_Times_and_Options.First().Value;
 
@@ -759,7 +759,7 @@ namespace SynchroCOMWrapper.Class
             int action = 0;
             int lastAction = 0;
             int time = 0;
-            int hour, minute, time1;
+            int hour, minute, inputTime;
 
             var sortedDayPlans = new List<SortedDayPlan>();
             foreach (var d in dayPlans)
@@ -782,10 +782,10 @@ namespace SynchroCOMWrapper.Class
                 {
                     // hhmm encoding, for example 9:05 gives 905. It keeps the ordering of times
                     // within one day. The date part is ignored.
-                    time1 = (inputDateTime.Hour * 100) + inputDateTime.Minute;
+                    inputTime = (inputDateTime.Hour * 100) + inputDateTime.Minute;
 
                     time = (hour * 100) + minute;
-                    if (time1 < time)
+                    if (inputTime < time)
                     {
                         currentAction = lastAction;
                         break;
@@ -824,14 +824,14 @@ namespace SynchroCOMWrapper.Class
         /// one wins. Callers cast the boxed result with (int?) or (float?). That cast unboxes, so
         /// the property's underlying type must match the target exactly, or the cast throws.
         /// </summary>
-        private object GetValueForPhase(int phaseNumber, int? phaseTimesAltIndex, TimingPlan timingPlan, string variableNameMainTale, string variableNameAltTable)
+        private object GetValueForPhase(int phaseNumber, int? phaseTimesAltIndex, TimingPlan timingPlan, string variableNameMainTable, string variableNameAltTable)
         {
             var phaseTimesTable = timingPlan.Phase_Times_and_Options.First();
             // Both property names must exist on their row types. Otherwise GetProperty returns
             // null, and the following GetValue call throws.
-            var oPropertyChild = phaseTimesTable.Value[phaseNumber - 1].GetType().GetProperty(variableNameMainTale);
+            var mainTableProperty = phaseTimesTable.Value[phaseNumber - 1].GetType().GetProperty(variableNameMainTable);
             var phaseTimesTable1 = timingPlan.Phase_Times_and_Options.First();
-            var defaultMinGrnValue = oPropertyChild.GetValue(phaseTimesTable1.Value[phaseNumber - 1]);
+            var defaultValue = mainTableProperty.GetValue(phaseTimesTable1.Value[phaseNumber - 1]);
 
             if (phaseTimesAltIndex != null)
             {
@@ -849,7 +849,7 @@ namespace SynchroCOMWrapper.Class
                     return value;
             }
 
-            return defaultMinGrnValue;
+            return defaultValue;
         }
 
         /// <summary>
@@ -860,21 +860,21 @@ namespace SynchroCOMWrapper.Class
         private int? GetDualEntryForPhase(int phaseIndex, int? phaseOptionsAltIndex, TimingPlan timingPlan)
         {
             var phaseTimesAndOptions = timingPlan.Phase_Times_and_Options.First();
-            var defaultDualEntryValue = phaseTimesAndOptions.Value.ElementAt(phaseIndex).Dual_Entry;
+            var dualEntry = phaseTimesAndOptions.Value.ElementAt(phaseIndex).Dual_Entry;
 
             if (phaseOptionsAltIndex != null)
             {
                 var phaseOptionsAlt = timingPlan.Phase_Options_Alt.ElementAt((int)phaseOptionsAltIndex);
-                foreach (var pta in phaseOptionsAlt.Value)
+                foreach (var po in phaseOptionsAlt.Value)
                 {
-                    if (pta.Assigned_P == phaseIndex + 1)
+                    if (po.Assigned_P == phaseIndex + 1)
                     {
-                        defaultDualEntryValue = pta.Dual_Entry;
+                        dualEntry = po.Dual_Entry;
                     }
                 }
             }
 
-            return defaultDualEntryValue != null ? (int)defaultDualEntryValue : (int?)null;
+            return dualEntry != null ? (int)dualEntry : (int?)null;
         }
         /// <summary>
         /// Converts the pattern's 1-based PTime into a 0-based position within Phase_Times_Alt.
@@ -1134,15 +1134,15 @@ namespace SynchroCOMWrapper.Class
             return dataContractAccess;
         }
 
-        private Splits_Expanded GetSplitExpandedForPhase(int phaseIndex)
+        private Splits_Expanded GetSplitExpandedForPhase(int phaseNumber)
         {
             Splits_Expanded splitExpanded = new Splits_Expanded();
             var splitsIndex = 0;
-            splitExpanded.Coord_Phase = (LOOKUP_16?)this.Splits_Expanded_Coord_Phase[(int)splitsIndex, phaseIndex - 1];
+            splitExpanded.Coord_Phase = (LOOKUP_16?)this.Splits_Expanded_Coord_Phase[(int)splitsIndex, phaseNumber - 1];
             if (this.Splits_Expanded_Mode != null)
-                splitExpanded.Mode = (LOOKUP_136?)this.Splits_Expanded_Mode[(int)splitsIndex, phaseIndex - 1];
-            splitExpanded.Time = this.Splits_Expanded_Time[(int)splitsIndex, phaseIndex - 1];
-            splitExpanded.SPLIT_EXPANDED = phaseIndex;
+                splitExpanded.Mode = (LOOKUP_136?)this.Splits_Expanded_Mode[(int)splitsIndex, phaseNumber - 1];
+            splitExpanded.Time = this.Splits_Expanded_Time[(int)splitsIndex, phaseNumber - 1];
+            splitExpanded.SPLIT_EXPANDED = phaseNumber;
 
             return splitExpanded;
         }
@@ -1153,7 +1153,7 @@ namespace SynchroCOMWrapper.Class
         /// takes its splits from Splits_Expanded. A disabled phase carries only its ring and
         /// concurrency data.
         /// </summary>
-        private Phase_Times_and_Options GetPhaseTimesAndOptionsForPhase(int phaseIndex, bool Coordinated)
+        private Phase_Times_and_Options GetPhaseTimesAndOptionsForPhase(int phaseIndex, bool coordinated)
         {
             Phase_Times_and_Options phaseTimesAndOptions = new Phase_Times_and_Options();
 
@@ -1162,7 +1162,7 @@ namespace SynchroCOMWrapper.Class
 
             if (phaseTimesAndOptions.Enable_P == Toggle.ON)
             {
-                if (!Coordinated)
+                if (!coordinated)
                 {
                     phaseTimesAndOptions.Max_1 = this.Phase_Times_And_Options_Max_Split[phaseIndex];
                 }
