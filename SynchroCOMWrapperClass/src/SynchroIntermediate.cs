@@ -614,7 +614,7 @@ namespace SynchroCOMWrapper.Class
                         {
                             // The object is built only to find out whether the constructor throws
                             // on this ring table.
-                            var ringAndBarrierConversion = new RingAndBarrierConversion(ringTable, firstPhaseTimesTable);
+                            new RingAndBarrierConversion(ringTable, firstPhaseTimesTable);
                         }
                         catch (Exception ex)
                         {
@@ -830,8 +830,7 @@ namespace SynchroCOMWrapper.Class
             // Both property names must exist on their row types. Otherwise GetProperty returns
             // null, and the following GetValue call throws.
             var mainTableProperty = phaseTimesTable.Value[phaseNumber - 1].GetType().GetProperty(variableNameMainTable);
-            var phaseTimesTable1 = timingPlan.Phase_Times_and_Options.First();
-            var defaultValue = mainTableProperty.GetValue(phaseTimesTable1.Value[phaseNumber - 1]);
+            var defaultValue = mainTableProperty.GetValue(phaseTimesTable.Value[phaseNumber - 1]);
 
             if (phaseTimesAltIndex != null)
             {
@@ -1054,7 +1053,6 @@ namespace SynchroCOMWrapper.Class
                     PATTERN = this.Patterns_Number,
                     Off_Ref = (LOOKUP_140?)this.Pattern_Tran_CoorPhs_Off_Ref,
                 };
-                ptcp.PATTERN = this.Patterns_Number;
                 ptcpData[0] = ptcp;
 
                 dataContractAccess.FTimingPlan.Pattern_Tran_CoorPhs = new Dictionary<string, Pattern_Tran_CoorPhs[]>();
@@ -1069,7 +1067,7 @@ namespace SynchroCOMWrapper.Class
                     var splitExpanded = GetSplitExpandedForPhase(i);
 
                     if (splitExpanded.Time > 0)
-                        splitsExp[i - 1] = GetSplitExpandedForPhase(i);
+                        splitsExp[i - 1] = splitExpanded;
                 }
 
                 splitsExp = splitsExp.Where(s => s != null).ToArray();
@@ -1138,10 +1136,10 @@ namespace SynchroCOMWrapper.Class
         {
             Splits_Expanded splitExpanded = new Splits_Expanded();
             var splitsIndex = 0;
-            splitExpanded.Coord_Phase = (LOOKUP_16?)this.Splits_Expanded_Coord_Phase[(int)splitsIndex, phaseNumber - 1];
+            splitExpanded.Coord_Phase = (LOOKUP_16?)this.Splits_Expanded_Coord_Phase[splitsIndex, phaseNumber - 1];
             if (this.Splits_Expanded_Mode != null)
-                splitExpanded.Mode = (LOOKUP_136?)this.Splits_Expanded_Mode[(int)splitsIndex, phaseNumber - 1];
-            splitExpanded.Time = this.Splits_Expanded_Time[(int)splitsIndex, phaseNumber - 1];
+                splitExpanded.Mode = (LOOKUP_136?)this.Splits_Expanded_Mode[splitsIndex, phaseNumber - 1];
+            splitExpanded.Time = this.Splits_Expanded_Time[splitsIndex, phaseNumber - 1];
             splitExpanded.SPLIT_EXPANDED = phaseNumber;
 
             return splitExpanded;
